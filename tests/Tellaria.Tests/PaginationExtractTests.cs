@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tellaria.IntelligentExtractor;
+using Xunit;
+
+namespace Tellaria.Tests
+{
+    public class PaginationExtractTests
+    {
+        // The regex found first is kept in a static field for every later call, so all Extract
+        // calls stand in this one test, in order.
+        [Fact]
+        public void Extract_FindsTheNumberedLinksAndKeepsTheFirstRegex()
+        {
+            Assert.Null(PaginationExtract.Extract(new Uri("http://example.test/news/about.html"),
+                "<html><body><a href=\"/\">Home</a> <a href=\"contact.html\">Contact</a></body></html>"));
+
+            PaginationInfo list = PaginationExtract.Extract(new Uri("http://example.test/news/list_2.html"),
+                "<html><body><a href=\"/\">Home</a>\n" +
+                "<a href=\"list_3.html\">3</a> <a href=\"list_1.html\">[1]</a> <a href=\"list_4.html\">4</a>\n" +
+                "<a href=\"list_3.html\">下一页</a></body></html>");
+
+            Assert.Equal(new[] { 1, 3, 4 }, list.UrlList.Select(kv => kv.Key));
+            Assert.Equal("http://example.test/news/list_1.html", list.UrlList[0].Value);
+            foreach (var kv in list.UrlList)
+            {
+                Assert.Equal(kv.Key.ToString(), Regex.Match(kv.Value, list.PaginationRegex).Groups["pn"].Value);
+            }
+
+            PaginationInfo next = PaginationExtract.Extract(new Uri("http://example.test/news/list_3.html"),
+                "<html><body><a href=\"list_2.html\">2</a> <a href=\"list_4.html\">4</a></body></html>");
+
+            Assert.Equal(list.PaginationRegex, next.PaginationRegex);
+            Assert.Equal(new[] { 2, 4 }, next.UrlList.Select(kv => kv.Key));
+        }
+    }
+}
