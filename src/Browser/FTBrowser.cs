@@ -233,11 +233,12 @@ namespace Tellaria.Browser
                 uint dwHelpContext,
                 out int plResult)
             {
-                // Only the latest alert text is kept; no dialog is shown.
+                // Only the latest alert text is kept; S_OK (0) tells the engine the host handled
+                // it, so no dialog is shown.
                 host.LastAlertContent = lpstrText;
 
                 plResult = (int)DialogResult.OK;
-                return plResult;
+                return 0;
             }
 
 

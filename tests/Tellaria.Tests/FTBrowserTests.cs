@@ -89,7 +89,8 @@ namespace Tellaria.Tests
             var hwnd = new UnsafeNativeMethods._RemotableHandle();
             int result;
 
-            Assert.Equal((int)DialogResult.OK, ui.ShowMessage(ref hwnd, "Saved!", "Message", 0, null, 0, out result));
+            // S_OK: the host handled the message, so the engine shows no dialog of its own.
+            Assert.Equal(0, ui.ShowMessage(ref hwnd, "Saved!", "Message", 0, null, 0, out result));
 
             Assert.Equal("Saved!", browser.LastAlertContent);
             Assert.Equal((int)DialogResult.OK, result);
