@@ -14,12 +14,6 @@ namespace Tellaria.IntelligentExtractor
     public static class PaginationExtract
     {
         /// <summary>
-        /// Static and never reset, so the first regex found is reused by every later Extract call
-        /// for any site.
-        /// </summary>
-        private static string be_parsed_pn_regex = string.Empty;
-
-        /// <summary>
         /// Returns the first differing index from the left and from the right, or -1 when no
         /// difference is seen. Only s1's length is scanned; a shorter s2 throws
         /// IndexOutOfRangeException.
@@ -63,7 +57,7 @@ namespace Tellaria.IntelligentExtractor
             Regex num_reg = new Regex(@"^\d+$");
             int len = url.Length;
             int startIndex = 0;
-            int endIndex = 0;
+            int endIndex = len;
             // Stops above index 0, so a URL that is all digits before the difference leaves
             // startIndex at 0.
             for (int i = left_p - 1; i > 0; i--)
@@ -76,7 +70,7 @@ namespace Tellaria.IntelligentExtractor
                 }
             }
             // right_p counts from the end, so len - right_p is the first index after the
-            // difference, read from the right.
+            // difference, read from the right; digits running to the end leave endIndex at len.
             for (int i = len - right_p; i < len; i++)
             {
                 char c = url[i];
@@ -106,6 +100,8 @@ namespace Tellaria.IntelligentExtractor
 
         /// <summary>
         /// Both URLs need a '.', or Substring with -1 throws. The suffix is taken from url1 alone.
+        /// Where one whole URL extends the other, the extension already holds the rest, so no
+        /// suffix is added.
         /// </summary>
         private static string GetRegex(string url1, string url2)
         {
@@ -113,21 +109,21 @@ namespace Tellaria.IntelligentExtractor
             string temp1 = url1.Substring(0, url1.LastIndexOf("."));
             string temp2 = url2.Substring(0, url2.LastIndexOf("."));
             string suffix = url1.Substring(url1.LastIndexOf("."));
-            // Covers a first page with no number, such as "x.html" next to "x_2.html", where one
-            // URL extends the other.
             if (url1.StartsWith(url2))
             {
-                reg = GetRegexByStartsWith(url2, url1.Replace(url2, ""), suffix);
+                reg = GetRegexByStartsWith(url2, url1.Replace(url2, ""), string.Empty);
             }
             else if (url2.StartsWith(url1))
             {
-                reg = GetRegexByStartsWith(url1, url2.Replace(url1, ""), suffix);
+                reg = GetRegexByStartsWith(url1, url2.Replace(url1, ""), string.Empty);
             }
-            else if (temp1.StartsWith(temp2))
+            // Covers a first page with no number, such as "x.html" next to "x_2.html". Equal parts
+            // differ only after their last '.', which the general extraction below handles.
+            else if (temp1 != temp2 && temp1.StartsWith(temp2))
             {
                 reg = GetRegexByStartsWith(temp2, temp1.Replace(temp2, ""), suffix);
             }
-            else if (temp2.StartsWith(temp1))
+            else if (temp1 != temp2 && temp2.StartsWith(temp1))
             {
                 reg = GetRegexByStartsWith(temp1, temp2.Replace(temp1, ""), suffix);
             }
@@ -144,6 +140,8 @@ namespace Tellaria.IntelligentExtractor
         public static PaginationInfo Extract(Uri current_uri, string html, bool get_regex = true)
         {
             PaginationInfo result = null;
+            // Found afresh on each call, so one site's regex never stands for another's.
+            string be_parsed_pn_regex = string.Empty;
             Regex regxPreNext = new Regex("(上一页|上页|前一页|下一页|下页|后一页)");
             //处理a.innerText数字的情况
             Regex regxNum = new Regex(@"^\d+$");
@@ -189,7 +187,7 @@ namespace Tellaria.IntelligentExtractor
                     else
                     {
                         //去除首页
-                        if (url == @"http://" + current_uri.Host + "/")
+                        if (url == current_uri.Scheme + "://" + current_uri.Host + "/")
                         {
                             continue;
                         }
@@ -254,7 +252,8 @@ namespace Tellaria.IntelligentExtractor
                 }
             }
             pagination_urls = pagination_urls.OrderBy(kv => kv.Key).ToList();
-            if (string.Empty != be_parsed_pn_regex)
+            // Without get_regex no regex is sought, so the numbered links alone make a result.
+            if (string.Empty != be_parsed_pn_regex || (!get_regex && pagination_urls.Count > 0))
             {
                 result = new PaginationInfo();
                 // Escapes '.', '/' and '?', then puts back the "?<pn>" group syntax that the '?'

@@ -8,10 +8,8 @@ namespace Tellaria.Tests
 {
     public class PaginationExtractTests
     {
-        // The regex found first is kept in a static field for every later call, so all Extract
-        // calls stand in this one test, in order.
         [Fact]
-        public void Extract_FindsTheNumberedLinksAndKeepsTheFirstRegex()
+        public void Extract_FindsTheNumberedLinksAndARegexForEachSite()
         {
             Assert.Null(PaginationExtract.Extract(new Uri("http://example.test/news/about.html"),
                 "<html><body><a href=\"/\">Home</a> <a href=\"contact.html\">Contact</a></body></html>"));
@@ -33,6 +31,33 @@ namespace Tellaria.Tests
 
             Assert.Equal(list.PaginationRegex, next.PaginationRegex);
             Assert.Equal(new[] { 2, 4 }, next.UrlList.Select(kv => kv.Key));
+
+            PaginationInfo other = PaginationExtract.Extract(new Uri("http://other.test/blog/post-2.htm"),
+                "<html><body><a href=\"post-3.htm\">下一页</a></body></html>");
+
+            Assert.Equal("7", Regex.Match("http://other.test/blog/post-7.htm", other.PaginationRegex).Groups["pn"].Value);
+        }
+
+        [Fact]
+        public void Extract_BuildsThePnGroupWhereTheNextPageOnlyAddsOrChangesAQuery()
+        {
+            PaginationInfo query = PaginationExtract.Extract(new Uri("http://example.test/news/list?page=2"),
+                "<html><body><a href=\"list?page=3\">下一页</a></body></html>");
+            Assert.Equal("12", Regex.Match("http://example.test/news/list?page=12", query.PaginationRegex).Groups["pn"].Value);
+
+            PaginationInfo extended = PaginationExtract.Extract(new Uri("http://example.test/news/story.html"),
+                "<html><body><a href=\"story.html?page=2\">下一页</a></body></html>");
+            Assert.Equal("3", Regex.Match("http://example.test/news/story.html?page=3", extended.PaginationRegex).Groups["pn"].Value);
+        }
+
+        [Fact]
+        public void Extract_WithoutTheRegex_StillReturnsTheNumberedLinks()
+        {
+            PaginationInfo list = PaginationExtract.Extract(new Uri("http://example.test/news/list_2.html"),
+                "<html><body><a href=\"list_3.html\">3</a> <a href=\"list_1.html\">1</a></body></html>", false);
+
+            Assert.Equal(new[] { 1, 3 }, list.UrlList.Select(kv => kv.Key));
+            Assert.Equal("", list.PaginationRegex);
         }
     }
 }
