@@ -169,7 +169,7 @@ namespace Tellaria.Txt
 
         private void ClearSelectLabel()
         {
-            string reg = @"value=[\s\S]+?(""|'|>)";
+            string reg = @"<select([\s\S]*?)</select>";
             main_html = Regex.Replace(main_html, reg, "", RegexOptions.IgnoreCase);
             contrast_html = Regex.Replace(contrast_html, reg, "", RegexOptions.IgnoreCase);
         }
@@ -280,7 +280,8 @@ namespace Tellaria.Txt
                     if (string.Empty != current_blk)
                     {
                         string current_pure = string.Empty;
-                        string ss = text;
+                        // The kept block is measured the same way, without links and tags.
+                        string ss = Regex.Replace(Regex.Replace(text, @"<a.*?>.*?</a>", "", RegexOptions.IgnoreCase), @"<[\s\S]*?>", "", RegexOptions.IgnoreCase);
                         current_pure = Regex.Replace(current_blk, @"<a.*?>.*?</a>", "", RegexOptions.IgnoreCase);
                         current_pure = Regex.Replace(current_pure, @"<[\s\S]*?>", "", RegexOptions.IgnoreCase);
                         if (current_pure.Replace(" ", "").Length > ss.Replace(" ", "").Length)

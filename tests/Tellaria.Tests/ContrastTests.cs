@@ -42,6 +42,10 @@ namespace Tellaria.Tests
             Assert.Equal(
                 "<p>Heavy rain fell on Springfield for the whole of Tuesday.</p>" + Environment.NewLine +
                 "<p>The town council opened the old school hall as a shelter.</p>" + Environment.NewLine, text);
+
+            // The one-line body has more plain text than the title line before it, though less markup.
+            Assert.Equal("<p>Snow closed the roads around Shelbyville overnight.</p>" + Environment.NewLine,
+                new Contrast(Snow, Rain).GetText());
         }
 
         [Fact]
