@@ -81,13 +81,9 @@ namespace Tellaria.IntelligentExtractor
             html = Regex.Replace(html, reg, "", RegexOptions.IgnoreCase);
         }
 
-        /// <summary>
-        /// Uses the same pattern as ClearValueAttibute, so calling it again changes nothing
-        /// further.
-        /// </summary>
         private void ClearSelectLabel()
         {
-            string reg = @"value=[\s\S]+?(""|'|>)";
+            string reg = @"<select([\s\S]*?)</select>";
             html = Regex.Replace(html, reg, "", RegexOptions.IgnoreCase);
         }
 
@@ -118,10 +114,13 @@ namespace Tellaria.IntelligentExtractor
         }
 
 
+        /// <summary>
+        /// Keeps the newlines inside a tag, so the lines still match the snapshot in GetText.
+        /// </summary>
         private void ClearAllLabel()
         {
             string rex = @"<[\s\S]*?>";
-            html = Regex.Replace(html, rex, "", RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, rex, m => new string('\n', m.Value.Count(c => c == '\n')), RegexOptions.IgnoreCase);
         }
 
         private void ReplaceHtmlEntity()
@@ -170,9 +169,9 @@ namespace Tellaria.IntelligentExtractor
             int len = lines.Length;
             StringBuilder current_block = new StringBuilder();
             string current_line;
-            // Stops three lines before the end so lines[i + j] stays in range, but only when
-            // block_size is at most 3.
-            for (int i = 0; i < len - 3; i++)
+            // Stops three lines before the end, and earlier for a larger block_size, so lines[i + j]
+            // stays in range.
+            for (int i = 0; i < len - 3 && i + block_size <= len; i++)
             {
                 current_block.Clear();
                 for (int j = 0; j < block_size; j++)

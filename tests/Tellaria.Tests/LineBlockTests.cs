@@ -31,6 +31,9 @@ namespace Tellaria.Tests
             Assert.Contains("<p>Forecasters expect the rain to ease by Thursday, when the clean-up of the streets begins.</p>", text);
             Assert.DoesNotContain("Home", text);
             Assert.DoesNotContain("Copyright", text);
+
+            // A tag whose attributes span two lines leaves the line numbering as it was.
+            Assert.Equal(text, new LineBlock(Page.Replace("<div class=\"logo\">", "<div class=\"logo\"\n     id=\"top\">")).GetText());
         }
 
         [Fact]
