@@ -18,8 +18,8 @@ namespace Tellaria.Controls
 
         private void AutoScrollListBox_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            // SelectedItem is null when a double click lands on empty space, and ToString then
-            // throws.
+            // SelectedItem is null when a double click lands on empty space; nothing opens then.
+            if (null == this.SelectedItem) return;
             string url = this.SelectedItem.ToString();
             if (url.StartsWith("http://") || url.StartsWith("https://"))
                 Process.Start("IEXPLORE.EXE", url);

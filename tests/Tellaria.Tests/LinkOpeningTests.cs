@@ -35,6 +35,7 @@ namespace Tellaria.Tests
 
             var list = new ClickableListBox();
             list.Items.AddRange(new object[] { "ftp://example.test/file", "https://example.test/page" });
+            list.DoubleClickItem();
             list.SelectedIndex = 0;
             list.DoubleClickItem();
             list.SelectedIndex = 1;
