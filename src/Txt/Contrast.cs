@@ -242,6 +242,8 @@ namespace Tellaria.Txt
         public string GetText()
         {
             string text = string.Empty;
+            // text without links and tags, measured the same way as each new block.
+            string text_pure = string.Empty;
 
             ClearJavascriptLabel();
             ClearStyleLabel();
@@ -280,13 +282,13 @@ namespace Tellaria.Txt
                     if (string.Empty != current_blk)
                     {
                         string current_pure = string.Empty;
-                        // The kept block is measured the same way, without links and tags.
-                        string ss = Regex.Replace(Regex.Replace(text, @"<a.*?>.*?</a>", "", RegexOptions.IgnoreCase), @"<[\s\S]*?>", "", RegexOptions.IgnoreCase);
+                        string ss = text_pure;
                         current_pure = Regex.Replace(current_blk, @"<a.*?>.*?</a>", "", RegexOptions.IgnoreCase);
                         current_pure = Regex.Replace(current_pure, @"<[\s\S]*?>", "", RegexOptions.IgnoreCase);
                         if (current_pure.Replace(" ", "").Length > ss.Replace(" ", "").Length)
                         {
                             text = current_blk;
+                            text_pure = current_pure;
                         }
                         sb.Clear();
                     }
