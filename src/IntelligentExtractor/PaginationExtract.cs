@@ -27,7 +27,7 @@ namespace Tellaria.IntelligentExtractor
             //从左开始搜索
             for (int i = 0; i < len; i++)
             {
-                if (!(c1[i] == c2[i]))
+                if (c1[i] != c2[i])
                 {
                     d[0] = i;
                     break;
@@ -38,7 +38,7 @@ namespace Tellaria.IntelligentExtractor
             Array.Reverse(c2);
             for (int i = 0; i < len; i++)
             {
-                if (!(c1[i] == c2[i]))
+                if (c1[i] != c2[i])
                 {
                     d[1] = i;
                     break;
@@ -91,11 +91,9 @@ namespace Tellaria.IntelligentExtractor
 
         private static string GetRegexByStartsWith(string prefix, string middle, string suffix)
         {
-            string reg = string.Empty;
             // Every digit run in the differing middle becomes a pn group, so "_2" turns into
             // "_(?<pn>\d+)".
-            reg = prefix + Regex.Replace(middle, @"\d+", @"(?<pn>\d+)") + suffix;
-            return reg;
+            return prefix + Regex.Replace(middle, @"\d+", @"(?<pn>\d+)") + suffix;
         }
 
         /// <summary>
@@ -106,8 +104,8 @@ namespace Tellaria.IntelligentExtractor
         private static string GetRegex(string url1, string url2)
         {
             string reg = string.Empty;
-            string temp1 = url1.Substring(0, url1.LastIndexOf("."));
-            string temp2 = url2.Substring(0, url2.LastIndexOf("."));
+            string stem1 = url1.Substring(0, url1.LastIndexOf("."));
+            string stem2 = url2.Substring(0, url2.LastIndexOf("."));
             string suffix = url1.Substring(url1.LastIndexOf("."));
             if (url1.StartsWith(url2))
             {
@@ -117,15 +115,15 @@ namespace Tellaria.IntelligentExtractor
             {
                 reg = GetRegexByStartsWith(url1, url2.Replace(url1, ""), string.Empty);
             }
-            // Covers a first page with no number, such as "x.html" next to "x_2.html". Equal parts
+            // Covers a first page with no number, such as "x.html" next to "x_2.html". Equal stems
             // differ only after their last '.', which the general extraction below handles.
-            else if (temp1 != temp2 && temp1.StartsWith(temp2))
+            else if (stem1 != stem2 && stem1.StartsWith(stem2))
             {
-                reg = GetRegexByStartsWith(temp2, temp1.Replace(temp2, ""), suffix);
+                reg = GetRegexByStartsWith(stem2, stem1.Replace(stem2, ""), suffix);
             }
-            else if (temp1 != temp2 && temp2.StartsWith(temp1))
+            else if (stem1 != stem2 && stem2.StartsWith(stem1))
             {
-                reg = GetRegexByStartsWith(temp1, temp2.Replace(temp1, ""), suffix);
+                reg = GetRegexByStartsWith(stem1, stem2.Replace(stem1, ""), suffix);
             }
             //常规提取
             else
@@ -141,7 +139,7 @@ namespace Tellaria.IntelligentExtractor
         {
             PaginationInfo result = null;
             // Found afresh on each call, so one site's regex never stands for another's.
-            string be_parsed_pn_regex = string.Empty;
+            string pn_regex = string.Empty;
             Regex regxPreNext = new Regex("(上一页|上页|前一页|下一页|下页|后一页)");
             //处理a.innerText数字的情况
             Regex regxNum = new Regex(@"^\d+$");
@@ -151,11 +149,11 @@ namespace Tellaria.IntelligentExtractor
             string str_base = cur.Substring(0, cur.LastIndexOf("/"));
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
-            HtmlNodeCollection hncs = doc.DocumentNode.SelectNodes(@"//a[@href]");
+            HtmlNodeCollection anchors = doc.DocumentNode.SelectNodes(@"//a[@href]");
             List<KeyValuePair<int, string>> pagination_urls = new List<KeyValuePair<int, string>>();
-            if (null != hncs)
+            if (null != anchors)
             {
-                foreach (HtmlNode item in hncs)
+                foreach (HtmlNode item in anchors)
                 {
                     string href = item.Attributes["href"].Value;
                     //清除HTML标记场景:&nbsp;
@@ -213,15 +211,13 @@ namespace Tellaria.IntelligentExtractor
                             {
                                 continue;
                             }
-                            // int.Parse repeats the TryParse above, so it cannot throw here.
-                            KeyValuePair<int, string> kv = new KeyValuePair<int, string>(int.Parse(text), url);
+                            KeyValuePair<int, string> kv = new KeyValuePair<int, string>(n, url);
                             if (!pagination_urls.Contains(kv))
                                 pagination_urls.Add(kv);
                         }
-                        //---------------提取到正则now-----------------  
                         if (get_regex)
                         {
-                            if (string.Empty == be_parsed_pn_regex)
+                            if (string.Empty == pn_regex)
                             {
                                 Match ma = regxPreNext.Match(text);
                                 if (ma.Success)
@@ -232,38 +228,33 @@ namespace Tellaria.IntelligentExtractor
                                     {
                                         continue;
                                     }
-                                    be_parsed_pn_regex = GetRegex(cur, url);
+                                    pn_regex = GetRegex(cur, url);
                                 }
                             }
                         }
                     }
                 }
             }
-            //---------------提取到正则now----------------- 
             if (get_regex)
             {
-                if (string.Empty == be_parsed_pn_regex && pagination_urls.Count > 0)
+                if (string.Empty == pn_regex && pagination_urls.Count > 0)
                 {
                     string page1 = pagination_urls[0].Value;
                     // With one numbered link, the current URL is the second sample. The two
                     // samples come in document order, before any sorting.
                     string page2 = pagination_urls.Count > 1 ? pagination_urls[1].Value : cur;
-                    be_parsed_pn_regex = GetRegex(page1, page2);
+                    pn_regex = GetRegex(page1, page2);
                 }
             }
             pagination_urls = pagination_urls.OrderBy(kv => kv.Key).ToList();
             // Without get_regex no regex is sought, so the numbered links alone make a result.
-            if (string.Empty != be_parsed_pn_regex || (!get_regex && pagination_urls.Count > 0))
+            if (string.Empty != pn_regex || (!get_regex && pagination_urls.Count > 0))
             {
                 result = new PaginationInfo();
                 // Escapes '.', '/' and '?', then puts back the "?<pn>" group syntax that the '?'
                 // escape broke. Other regex metacharacters are left as they are.
-                result.PaginationRegex = get_regex ? be_parsed_pn_regex.Replace(".", @"\.").Replace("/", @"\/").Replace("?", @"\?").Replace("\\?<pn>", "?<pn>") : "";
+                result.PaginationRegex = get_regex ? pn_regex.Replace(".", @"\.").Replace("/", @"\/").Replace("?", @"\?").Replace("\\?<pn>", "?<pn>") : "";
                 result.UrlList = pagination_urls;
-            }
-            else
-            {
-                return result;
             }
             return result;
         }
