@@ -57,14 +57,14 @@ namespace Tellaria.Txt
             string contrastTitle = mTwo.Groups["title"].Value;
 
             // Bounds both scans by the shorter title so neither index goes out of range.
-            string minLen = mainTitle.Length > contrastTitle.Length ? contrastTitle : mainTitle;
+            string shorterTitle = mainTitle.Length > contrastTitle.Length ? contrastTitle : mainTitle;
 
             int starts = 0;//前缀相同的长度
             int endWiths = 0;//后缀相同的长度
 
             //利用for循环从前往后遍历，找到遇到的第一个不相等的位置——前缀相同的长度；
 
-            for (int i = 0; i < minLen.Length; i++)
+            for (int i = 0; i < shorterTitle.Length; i++)
             {
                 char mainStart = mainTitle[i];
                 char contrastStart = contrastTitle[i];
@@ -82,7 +82,7 @@ namespace Tellaria.Txt
             contrastTitle = Reverse(contrastTitle);
 
             //利用for循环从后往前遍历，找到遇到的第一个不相等的位置——后缀相同的长度；
-            for (int i = 0; i < minLen.Length; i++)
+            for (int i = 0; i < shorterTitle.Length; i++)
             {
                 char mainStart = mainTitle[i];
                 char contrastStart = contrastTitle[i];
@@ -222,8 +222,8 @@ namespace Tellaria.Txt
         public int CompareDinosByChineseLength(string x, string y)
         {
             Regex reg = new Regex(@"[一-龥]");
-            float rateX = (float)reg.Matches(x).Count / (float)x.Length;
-            float rateY = (float)reg.Matches(y).Count / (float)y.Length;
+            float rateX = (float)reg.Matches(x).Count / x.Length;
+            float rateY = (float)reg.Matches(y).Count / y.Length;
             int result = rateX.CompareTo(rateY);
             if (result != 0)
             {
@@ -262,44 +262,42 @@ namespace Tellaria.Txt
             string[] main_lines = main_html.Split(new string[] { "\n" }, StringSplitOptions.None);
             string[] contrast_lines = contrast_html.Split(new string[] { "\n" }, StringSplitOptions.None);
             int total = main_lines.Length;
-            int control_han = 0;
+            int shared_run = 0;
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < total; i++)
             {
                 string main_line = main_lines[i];
                 // Linear search per line, so the work grows with main lines times contrast lines.
-                bool x = FindIn(main_line, contrast_lines);
-                if (x)
+                bool shared = FindIn(main_line, contrast_lines);
+                if (shared)
                 {
-                    control_han += 1;
+                    shared_run += 1;
                 }
                 // A block only closes after threshold shared lines in a row. A block still open at
                 // the end of the page is never compared, so it is dropped.
-                if (control_han >= threshold)
+                if (shared_run >= threshold)
                 {
 
                     string current_blk = sb.ToString();
                     if (string.Empty != current_blk)
                     {
-                        string current_pure = string.Empty;
-                        string ss = text_pure;
-                        current_pure = Regex.Replace(current_blk, @"<a.*?>.*?</a>", "", RegexOptions.IgnoreCase);
+                        string current_pure = Regex.Replace(current_blk, @"<a.*?>.*?</a>", "", RegexOptions.IgnoreCase);
                         current_pure = Regex.Replace(current_pure, @"<[\s\S]*?>", "", RegexOptions.IgnoreCase);
-                        if (current_pure.Replace(" ", "").Length > ss.Replace(" ", "").Length)
+                        if (current_pure.Replace(" ", "").Length > text_pure.Replace(" ", "").Length)
                         {
                             text = current_blk;
                             text_pure = current_pure;
                         }
                         sb.Clear();
                     }
-                    control_han = 0;
+                    shared_run = 0;
 
                 }
-                if (!x)
+                if (!shared)
                 {
                     // A unique line resets the shared-line count, so scattered shared lines inside
                     // the body do not split it.
-                    control_han = 0;
+                    shared_run = 0;
                     sb.AppendLine(main_line);
                 }
             }
