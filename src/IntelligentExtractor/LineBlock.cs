@@ -137,8 +137,6 @@ namespace Tellaria.IntelligentExtractor
 
         public string GetText()
         {
-            string ss = string.Empty;
-
             ClearJavascriptLabel();
             ClearStyleLabel();
             ClearMeta();
@@ -168,7 +166,7 @@ namespace Tellaria.IntelligentExtractor
             string[] lines = html.Split(new string[] { "\n" }, StringSplitOptions.None);
             int len = lines.Length;
             StringBuilder current_block = new StringBuilder();
-            string current_line;
+            string block_text;
             // Stops three lines before the end, and earlier for a larger block_size, so lines[i + j]
             // stays in range.
             for (int i = 0; i < len - 3 && i + block_size <= len; i++)
@@ -180,10 +178,10 @@ namespace Tellaria.IntelligentExtractor
                     // toward length_threshold.
                     current_block.Append(Regex.Replace(lines[i + j], @"\s*", ""));
                 }
-                current_line = current_block.ToString();
+                block_text = current_block.ToString();
                 if (0 == start)
                 {
-                    if (current_line.Length >= length_threshold)
+                    if (block_text.Length >= length_threshold)
                     {
                         //找到文本起始位置
                         current_block.Clear();
@@ -193,10 +191,10 @@ namespace Tellaria.IntelligentExtractor
                         {
                             current_block.Append(lines[j]);
                         }
-                        current_line = current_block.ToString();
+                        block_text = current_block.ToString();
                         // Always true once the window holds any characters, including whitespace,
                         // so a dense block is accepted almost at once.
-                        if (current_line.Length > 1 || string.Empty == Regex.Replace(current_line, @"\s*", ""))
+                        if (block_text.Length > 1 || string.Empty == Regex.Replace(block_text, @"\s*", ""))
                             start = i;
                     }
                 }
@@ -211,8 +209,8 @@ namespace Tellaria.IntelligentExtractor
                         {
                             current_block.Append(lines[j]);
                         }
-                        current_line = current_block.ToString();
-                        if (current_line.Length < 1 || string.Empty == Regex.Replace(current_line, @"\s*", ""))
+                        block_text = current_block.ToString();
+                        if (block_text.Length < 1 || string.Empty == Regex.Replace(block_text, @"\s*", ""))
                             end = i;
                     }
                 }
@@ -230,8 +228,7 @@ namespace Tellaria.IntelligentExtractor
                     current_block.AppendLine(before_lines[i]);
                 }
             }
-            ss = current_block.ToString();
-            return ss;
+            return current_block.ToString();
         }
 
         /// <summary>
