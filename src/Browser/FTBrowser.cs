@@ -137,14 +137,14 @@ namespace Tellaria.Browser
             string nav_url = e.Url.ToString();
             // Only top-level http(s) navigations to an address other than the current one are
             // counted; frames loading the current page are skipped.
-            if (Url != e.Url && e.Url.ToString().StartsWith("http"))
+            if (Url != e.Url && nav_url.StartsWith("http"))
             {
                 if (nav_url_dict.ContainsKey(nav_url)) nav_url_dict[nav_url] += 1;
                 else nav_url_dict[nav_url] = 0;
 
                 // The first visit stores 0, so with a threshold of 100 the event first fires on
                 // the 101st navigation to the same URL, and again on every one after it.
-                if (!(EndlessLoopThreshold > nav_url_dict[nav_url])) OnEndlessLoop(this, e);//浏览页面计数，若达到100，则为URL(可能)导航异常
+                if (nav_url_dict[nav_url] >= EndlessLoopThreshold) OnEndlessLoop(this, e);//浏览页面计数，若达到100，则为URL(可能)导航异常
             }
 
             base.OnNavigating(e);
@@ -160,7 +160,7 @@ namespace Tellaria.Browser
             if (Url == e.Url)
             {
                 LatestNavUrl = Url.ToString();
-                EnableTimeoutTimer(e.Url.ToString());
+                EnableTimeoutTimer(event_url);
             }
 
            // A fragment URL that matches the last completed document is an anchor jump with no new
